@@ -5,7 +5,6 @@
  */
 using System;
 using System.Collections.Generic;
-using Secure_PDF_Protector;
 
 /// <summary>
 /// Members carry explicit values listed out of order; Ok is 0, so an uninitialized LicenseStatus
@@ -34,6 +33,9 @@ public class LicenseInfo
     public string OwnerName;
     public LicenseTier LicenseTier;
 }
+public enum LicenseTier
+{
+}
 public class BlockIndex
 {
     private readonly List<uint> blocks;
@@ -54,6 +56,9 @@ public class SessionStore
     private SessionToken token;
     private readonly Dictionary<string, uint> counters;
     private long lastActivity;
+}
+public class SessionToken
+{
 }
 [Serializable]
 internal struct KeyPair
