@@ -14,7 +14,7 @@ public static class Program
 		{
 			type = typeof(BoxedValues).GetNestedType(args[0], BindingFlags.NonPublic);
 		}
-		if (type == null || !typeof(StackValue).IsAssignableFrom(type))
+		if (type == null)
 		{
 			Console.Error.WriteLine("usage: dotnet run --project example -- <holder> <value>, holder one of:");
 			foreach (Type nested in typeof(BoxedValues).GetNestedTypes(BindingFlags.NonPublic))
