@@ -34,8 +34,8 @@ public static class Program
 		}
 		Show("GetValue", holder.GetValue);
 		Show("GetValueType", holder.GetValueType);
-		Show("ToInt322", () => holder.ToInt322());
-		Show("ToInt642", () => holder.ToInt642());
+		Show("ToInt32", () => holder.ToInt32());
+		Show("ToInt64", () => holder.ToInt64());
 		Show("ToUInt32", () => holder.ToUInt32());
 		Show("ToUInt16", () => holder.ToUInt16());
 		Show("ToInt16", () => holder.ToInt16());

@@ -30,7 +30,7 @@ public partial class BoxedValues
 			return new Int32Value(intValue);
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return intValue;
 		}
@@ -41,7 +41,7 @@ public partial class BoxedValues
 			return (uint)intValue;
 		}
 
-		public override long ToInt642()
+		public override long ToInt64()
 		{
 			return intValue;
 		}
@@ -101,7 +101,7 @@ public partial class BoxedValues
 			return new Int64Value(longValue);
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return (int)longValue;
 		}
@@ -111,7 +111,7 @@ public partial class BoxedValues
 			return (uint)longValue;
 		}
 
-		public override long ToInt642()
+		public override long ToInt64()
 		{
 			return longValue;
 		}
@@ -233,9 +233,9 @@ public partial class BoxedValues
 			return Inner.ToUInt32();
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
-			return Inner.ToInt322();
+			return Inner.ToInt32();
 		}
 	}
 }

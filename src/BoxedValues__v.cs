@@ -17,7 +17,7 @@ public partial class BoxedValues
 		/// <summary>
 		/// The cast truncates toward zero, so 2.9 gives 2 and -2.9 gives -2.
 		/// </summary>
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return (int)doubleValue;
 		}
@@ -90,8 +90,8 @@ public partial class BoxedValues
 
 		public override AccessorBase ToStackValue()
 		{
-			// Widening goes through ToInt322, so the sign is kept: -5 stays -5.
-			return new Int32Value(ToInt322());
+			// Widening goes through ToInt32, so the sign is kept: -5 stays -5.
+			return new Int32Value(ToInt32());
 		}
 
 		public override short ToInt16()
@@ -137,7 +137,7 @@ public partial class BoxedValues
 			return (ushort)shortValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return shortValue;
 		}
@@ -163,7 +163,7 @@ public partial class BoxedValues
 			return ushortValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return ushortValue;
 		}
@@ -176,7 +176,7 @@ public partial class BoxedValues
 		public override AccessorBase ToStackValue()
 		{
 			// Zero-extends, so 65535 stays 65535 in the Int32Value.
-			return new Int32Value(ToInt322());
+			return new Int32Value(ToInt32());
 		}
 
 		public override ushort ToUInt16()
@@ -220,7 +220,7 @@ public partial class BoxedValues
 			return boolValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			// Maps false to 0 and true to 1; ToStackValue relies on this.
 			if (!boolValue)
@@ -237,7 +237,7 @@ public partial class BoxedValues
 
 		public override AccessorBase ToStackValue()
 		{
-			return new Int32Value(ToInt322());
+			return new Int32Value(ToInt32());
 		}
 
 		public BoolVariant(bool value)
@@ -255,7 +255,7 @@ public partial class BoxedValues
 			return (byte)charValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			// Returns the UTF-16 code unit, so 'A' gives 65.
 			return charValue;
@@ -304,7 +304,7 @@ public partial class BoxedValues
 
 		public override AccessorBase ToStackValue()
 		{
-			return new Int32Value(ToInt322());
+			return new Int32Value(ToInt32());
 		}
 	}
 
@@ -330,7 +330,7 @@ public partial class BoxedValues
 
 		public override AccessorBase ToStackValue()
 		{
-			return new Int32Value(ToInt322());
+			return new Int32Value(ToInt32());
 		}
 
 		public override ushort ToUInt16()
@@ -348,7 +348,7 @@ public partial class BoxedValues
 			return typeof(byte);
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return byteValue;
 		}
@@ -380,7 +380,7 @@ public partial class BoxedValues
 
 		public override AccessorBase ToStackValue()
 		{
-			return new Int32Value(ToInt322());
+			return new Int32Value(ToInt32());
 		}
 
 		public override uint ToUInt32()
@@ -404,7 +404,7 @@ public partial class BoxedValues
 			return sbyteValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return sbyteValue;
 		}
@@ -467,7 +467,7 @@ public partial class BoxedValues
 			return (sbyte)uintValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			// Values above int.MaxValue turn negative, so 4294967295 gives -1, and ToStackValue
 			// passes that on.
@@ -486,7 +486,7 @@ public partial class BoxedValues
 
 		public override AccessorBase ToStackValue()
 		{
-			return new Int32Value(ToInt322());
+			return new Int32Value(ToInt32());
 		}
 
 		public override object GetValue()
@@ -504,13 +504,13 @@ public partial class BoxedValues
 	{
 		private ulong ulongValue;
 
-		public override long ToInt642()
+		public override long ToInt64()
 		{
 			// Values above long.MaxValue reinterpret as negative, so ulong.MaxValue gives -1.
 			return (long)ulongValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return (int)ulongValue;
 		}
@@ -532,8 +532,8 @@ public partial class BoxedValues
 
 		public override AccessorBase ToStackValue()
 		{
-			// Widens to Int64Value, not Int32Value, so all 64 bits survive through ToInt642.
-			return new Int64Value(ToInt642());
+			// Widens to Int64Value, not Int32Value, so all 64 bits survive through ToInt64.
+			return new Int64Value(ToInt64());
 		}
 
 		public override object GetValue()
@@ -650,7 +650,7 @@ public partial class BoxedValues
 		private StackValue Inner;
 
 		/// <summary>
-		/// The pointer exactly as it was passed in; GetValue, ToPointer2 and Duplicate read this
+		/// The pointer exactly as it was passed in; GetValue, ToPointer and Duplicate read this
 		/// field.
 		/// </summary>
 		private object Boxed;
@@ -666,7 +666,7 @@ public partial class BoxedValues
 			return targetType;
 		}
 
-		public unsafe override void* ToPointer2()
+		public unsafe override void* ToPointer()
 		{
 			// Pointer.Unbox takes the raw address back out of a System.Reflection.Pointer box.
 			return Pointer.Unbox(Boxed);
@@ -687,9 +687,9 @@ public partial class BoxedValues
 			return Inner.ToUInt64();
 		}
 
-		public override long ToInt642()
+		public override long ToInt64()
 		{
-			return Inner.ToInt642();
+			return Inner.ToInt64();
 		}
 
 		public override void Assign(object value)
@@ -775,8 +775,8 @@ public partial class BoxedValues
 				}
 				else
 				{
-					int leftValue = left.ToInt322();
-					int rightValue = right.ToInt322();
+					int leftValue = left.ToInt32();
+					int rightValue = right.ToInt32();
 					if (leftValue == rightValue)
 					{
 						result = 1;
@@ -810,8 +810,8 @@ public partial class BoxedValues
 			}
 			else
 			{
-				long leftValue = left.ToInt642();
-				long rightValue = right.ToInt642();
+				long leftValue = left.ToInt64();
+				long rightValue = right.ToInt64();
 				if (leftValue == rightValue)
 				{
 					result = 1;

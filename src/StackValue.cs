@@ -24,12 +24,12 @@ public abstract class StackValue
 		return Type.GetTypeCode(GetValueType());
 	}
 
-	public virtual int ToInt322()
+	public virtual int ToInt32()
 	{
 		throw new InvalidCastException();
 	}
 
-	public virtual long ToInt642()
+	public virtual long ToInt64()
 	{
 		throw new InvalidCastException();
 	}
@@ -79,7 +79,7 @@ public abstract class StackValue
 		throw new InvalidCastException();
 	}
 
-	public unsafe virtual void* ToPointer2()
+	public unsafe virtual void* ToPointer()
 	{
 		throw new InvalidCastException();
 	}
@@ -106,11 +106,11 @@ public abstract class StackValue
 				case TypeCode.UInt16:
 					return ToUInt16();
 				case TypeCode.Int32:
-					return ToInt322();
+					return ToInt32();
 				case TypeCode.UInt32:
 					return ToUInt32();
 				case TypeCode.Int64:
-					return ToInt642();
+					return ToInt64();
 				case TypeCode.UInt64:
 					return ToUInt64();
 				case TypeCode.Single:

@@ -78,8 +78,8 @@ public class BoxedValuesTests
 	[Fact]
 	public void DoubleTruncatesTowardZero()
 	{
-		Assert.Equal(2, New("DoubleBox", 2.9).ToInt322());
-		Assert.Equal(-2, New("DoubleBox", -2.9).ToInt322());
+		Assert.Equal(2, New("DoubleBox", 2.9).ToInt32());
+		Assert.Equal(-2, New("DoubleBox", -2.9).ToInt32());
 	}
 
 	[Fact]
@@ -117,9 +117,9 @@ public class BoxedValuesTests
 		StackValue holder = New("BinaryOperator", box, typeof(int*));
 
 		Assert.Same(box, holder.GetValue());
-		Assert.True(holder.ToPointer2() == address);
+		Assert.True(holder.ToPointer() == address);
 		Assert.Equal((ulong)address, holder.ToUInt64());
-		Assert.Equal((long)address, holder.ToInt642());
+		Assert.Equal((long)address, holder.ToInt64());
 		Assert.True((ulong)address > uint.MaxValue);
 		Assert.Equal((uint)address, holder.ConvertTo(typeof(uint), false));
 		Assert.Throws<OverflowException>(() => holder.ConvertTo(typeof(uint), true));
