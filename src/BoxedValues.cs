@@ -42,19 +42,16 @@ public partial class BoxedValues
 
 		public override void Assign(object value)
 		{
-			string text;
 			// Null is kept as null instead of being passed to Convert.ToString.
 			if (value == null)
 			{
-				text = null;
+				stringValue = null;
 			}
 			else
 			{
 				// Other values are formatted, so the int 5 is stored as "5".
-				text = Convert.ToString(value);
+				stringValue = Convert.ToString(value);
 			}
-
-			stringValue = text;
 		}
 
 		public override Type GetValueType()
@@ -741,15 +738,7 @@ public partial class BoxedValues
 		/// </summary>
 		public static StackValue CompareNumeric(StackValue left, StackValue right, bool unsigned)
 		{
-			BinaryOperator pointer;
-			if (left is BinaryOperator)
-			{
-				pointer = (BinaryOperator)left;
-			}
-			else
-			{
-				pointer = (BinaryOperator)right;
-			}
+			BinaryOperator pointer = left as BinaryOperator ?? (BinaryOperator)right;
 
 			int result;
 			if (pointer.GetTypeCode() == TypeCode.UInt32)
